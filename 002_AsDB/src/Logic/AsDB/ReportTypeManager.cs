@@ -16,21 +16,21 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
 	/// </summary>
 	public class ReportTypeManager {	// singleton
         // レポート分類表示文字列csv
-        private static string _fileReportTypeName       = ConstantManager.GetApplicationXmlPath() + "\\ReportType.csv";
+        private static string _fileReportTypeName       = ConstantManager.GetApplicationXmlPath() + "/ReportType.csv";
         // レポート分類表示文字列xml
-        private static string _fileReportTypeNameLogInfo      = ConstantManager.GetApplicationXmlPath() + "\\ReportTypeLogInfo.xml";
+        private static string _fileReportTypeNameLogInfo      = ConstantManager.GetApplicationXmlPath() + "/ReportTypeLogInfo.xml";
         private const string  ELEMENT_LOGINFO = "loginfo";
         private const string  ATTRIBUTE_ALARMNO = "alarm_no";
         private const string  ATTRIBUTE_MESSAGE = "message";
 
         // レポートID名称表示文字列
-        private static string _fileReportIdAlarmContentName  = ConstantManager.GetApplicationXmlPath() + "\\ReportIdAlarmContent.csv";
-        private static string _fileReportIdSexName           = ConstantManager.GetApplicationXmlPath() + "\\ReportIdSex.csv";
-        private static string _fileReportIdCountryName       = ConstantManager.GetApplicationXmlPath() + "\\ReportIdCountry.csv";
-        private static string _fileReportIdAgeName           = ConstantManager.GetApplicationXmlPath() + "\\ReportIdAge.csv";
-        private static string _fileReportIdGroupName         = ConstantManager.GetApplicationXmlPath() + "\\ReportIdGroup.csv";
-        private static string _fileReportIdResultName        = ConstantManager.GetApplicationXmlPath() + "\\ReportIdResult.csv";
-        private static string _fileReportIdAlarmTypeName     = ConstantManager.GetApplicationXmlPath() + "\\ReportIdAlarmType.csv";
+        private static string _fileReportIdAlarmContentName  = ConstantManager.GetApplicationXmlPath() + "/ReportIdAlarmContent.csv";
+        private static string _fileReportIdSexName           = ConstantManager.GetApplicationXmlPath() + "/ReportIdSex.csv";
+        private static string _fileReportIdCountryName       = ConstantManager.GetApplicationXmlPath() + "/ReportIdCountry.csv";
+        private static string _fileReportIdAgeName           = ConstantManager.GetApplicationXmlPath() + "/ReportIdAge.csv";
+        private static string _fileReportIdGroupName         = ConstantManager.GetApplicationXmlPath() + "/ReportIdGroup.csv";
+        private static string _fileReportIdResultName        = ConstantManager.GetApplicationXmlPath() + "/ReportIdResult.csv";
+        private static string _fileReportIdAlarmTypeName     = ConstantManager.GetApplicationXmlPath() + "/ReportIdAlarmType.csv";
 
         private Dictionary<string, Collection<string>> _typeToContentTable  = new Dictionary<string, Collection<string>>();
         private Dictionary<string, Collection<string>> _typeToSexTable      = new Dictionary<string, Collection<string>>();
@@ -69,6 +69,7 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
         /// 初期化処理
         /// </summary>
         private ReportTypeManager() {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             APLog.Print("ReportTypeManager", APLog.LogLevel.Debug, "ReportTypeManager()");
         }
         #endregion

@@ -14,7 +14,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
         #region <member>
 
         #region <field>
-        private static string _fileName = ConstantManager.GetApplicationXmlPath() + @"\connection.xml";
+        private static string _fileName = ConstantManager.GetApplicationXmlPath() + @"/connection.xml";
         private XmlDocument _reader = null;
         private const string USER_KEY = "0123456789012345678";
         private Dictionary<string, string> _connectionDictionary = new Dictionary<string, string>();

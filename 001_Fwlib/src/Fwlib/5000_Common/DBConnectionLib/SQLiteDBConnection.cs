@@ -113,18 +113,18 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
                     if (strDBName == "ASDB")//ASDB = 本番DB
                     {
                         SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
-                            + "\\Lorvolin\\ASM300\\db\\asdb.db";
+                            + "/Lorvolin/ASM300/db/asdb.db";
                     }
                     else//ASLDB = 学習DB
                     {
                         SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
-                            + "\\Lorvolin\\ASM300\\db\\astldb.db";
+                            + "/Lorvolin/ASM300/db/astldb.db";
                     }
                 }
                 else
                 {
                     SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
-                        + "\\Lorvolin\\ASM300\\db\\asdb.db";
+                        + "/Lorvolin/ASM300/db/asdb.db";
                 }
                 
                 secConnectionString = "Data Source=" + SQLiteFilePath + ";Version=3;foreign keys=true;DateTimeKind=Utc";
@@ -203,18 +203,18 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
                     if (strDBName == "ASDB")//ASDB = 本番DB
                     {
                         SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
-                            + "\\Lorvolin\\ASM300\\db\\asdb.db";
+                            + "/Lorvolin/ASM300/db/asdb.db";
                     }
                     else//ASLDB = 学習DB
                     {
                         SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
-                            + "\\Lorvolin\\ASM300\\db\\astldb.db";
+                            + "/Lorvolin/ASM300/db/astldb.db";
                     }
                 }
                 else
                 {
                     SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
-                        + "\\Lorvolin\\ASM300\\db\\asdb.db";
+                        + "/Lorvolin/ASM300/db/asdb.db";
                 }
 
                 secConnectionString = "Data Source=" + SQLiteFilePath + ";Version=3;foreign keys=true;DateTimeKind=Utc";

@@ -378,7 +378,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			{
 				string assembly = analyzerData.Assembly;
 				string className = analyzerData.ClassName;
-				ICgiRetAnalyzer analyzer = (ICgiRetAnalyzer) InstanceCreator.FromName(ConstantManager.GetAssemblyPath() + @"\" + assembly, className);
+				ICgiRetAnalyzer analyzer = (ICgiRetAnalyzer) InstanceCreator.FromName(ConstantManager.GetAssemblyPath() + @"/" + assembly, className);
 
 				return analyzer.Analyze(httpBody, statusCode);
 			}
@@ -431,7 +431,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			{
 				string assembly = analyzerData.Assembly;
 				string className = analyzerData.ClassName;
-				ICgiRetAnalyzer analyzer = (ICgiRetAnalyzer)InstanceCreator.FromName(ConstantManager.GetAssemblyPath() + @"\" + assembly, className);
+				ICgiRetAnalyzer analyzer = (ICgiRetAnalyzer)InstanceCreator.FromName(ConstantManager.GetAssemblyPath() + @"/" + assembly, className);
 
 				return analyzer.Analyze(httpBody, statusCode);
 			}
@@ -542,7 +542,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 		}
 
 		private static object _syncRoot = new object();
-		private static string _fileName = ConstantManager.GetApplicationXmlPath() + @"\CgiLib.xml";
+		private static string _fileName = ConstantManager.GetApplicationXmlPath() + @"/CgiLib.xml";
 
 		// DL系リードライトタイムアウト付きのCGI送受信処理
 		public object CallDlCgi(HttpConnection httpConnection, string id, float magnification, 
@@ -618,7 +618,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			{
 				string assembly = analyzerData.Assembly;
 				string className = analyzerData.ClassName;
-				ICgiDlRetAnalyzer analyzer = (ICgiDlRetAnalyzer)InstanceCreator.FromName(ConstantManager.GetAssemblyPath() + @"\" + assembly, className);
+				ICgiDlRetAnalyzer analyzer = (ICgiDlRetAnalyzer)InstanceCreator.FromName(ConstantManager.GetAssemblyPath() + @"/" + assembly, className);
 
 				return analyzer.Analyze(httpBody, responseData, statusCode);
 			}

@@ -1,0 +1,19 @@
+using System;
+using System.Net;
+
+namespace Lorvolin.Bus.Asx.FW.CgiLib
+{
+	/// <summary>
+	/// CGI応答解析インターフェースです
+	/// </summary>
+	public interface ICgiRetAnalyzer
+	{
+		/// <summary>
+		/// CGI応答を解析します
+		/// </summary>
+		/// <param name="httpBody">レスポンス応答テキスト</param>
+		/// <param name="statusCode">レスポンスステータスコード</param>
+		/// <returns>解析結果</returns>
+		object Analyze(string httpBody, HttpStatusCode statusCode);
+	}
+}
