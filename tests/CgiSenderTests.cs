@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Text;
 using Lorvolin.Bus.Asx.FW.CgiLib;
+using Lorvolin.Bus.Asx.FW.Common;
 using Lorvolin.Bus.Asx.Stubs;
 using Xunit;
 
@@ -67,6 +68,13 @@ namespace Lorvolin.Bus.Asx.Tests
 			Assert.Equal("200 /x.cgi?a=1&b=v&c=3", CgiSender.Instance.CallCgi(Device(), "GetX", 1F, extra, "v"));
 			Assert.Equal("200 /y.cgi?c=3", CgiSender.Instance.CallCgi(Device(), "GetY", 1F, extra, (string[])null));
 			Assert.Equal("200 /x.cgi?a=1&b=w", CgiSender.Instance.CallCgiNotRetry(Device(), "GetX", "w"));
+		}
+
+		[Fact]
+		public void CallCgi_SendsWithBasicAuthUser()
+		{
+			HttpConnection withUser = new HttpConnection("127.0.0.1", _port, null, 0, false, "admin", SecureStringConverter.Encode("12345"), false);
+			Assert.Equal("200 /x.cgi?a=1&b=v", CgiSender.Instance.CallCgi(withUser, "GetX", "v"));
 		}
 
 		[Fact]
