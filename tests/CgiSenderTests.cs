@@ -2,7 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading;
 using Lorvolin.Bus.Asx.FW.CgiLib;
 using Lorvolin.Bus.Asx.FW.Common;
 using Lorvolin.Bus.Asx.Stubs;
@@ -67,6 +72,7 @@ namespace Lorvolin.Bus.Asx.Tests
 			Assert.Equal("200 /x.cgi?a=1&b=", CgiSender.Instance.CallCgi(Device(), "GetX"));
 			Assert.Equal("200 /x.cgi?a=1&b=v&c=3", CgiSender.Instance.CallCgi(Device(), "GetX", 1F, extra, "v"));
 			Assert.Equal("200 /y.cgi?c=3", CgiSender.Instance.CallCgi(Device(), "GetY", 1F, extra, (string[])null));
+			Assert.Equal("200 /y.cgi?c=3", CgiSender.Instance.CallCgi(Device(), "GetY", 1F, extra));
 			Assert.Equal("200 /x.cgi?a=1&b=w", CgiSender.Instance.CallCgiNotRetry(Device(), "GetX", "w"));
 		}
 
@@ -81,6 +87,54 @@ namespace Lorvolin.Bus.Asx.Tests
 		public void CallDlCgi_HandsBodyBytesToDlAnalyzer()
 		{
 			Assert.Equal("200 /dl.cgi?file=a.mp4", CgiSender.Instance.CallDlCgi(Device(), "GetDl", 1F, 5000, null, "a.mp4"));
+			Assert.Equal("200 /dl.cgi?file=a.mp4", CgiSender.Instance.CallDlCgi(Device(), "GetDl", 1.5F, 5000, null, "a.mp4"));
+		}
+
+		[Fact]
+		public void CallCgi_ScalesTimeoutByFractionalMagnification()
+		{
+			// 接続は受け付けるが応答しない機器
+			TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+			silent.Start();
+			HttpConnection connection = new HttpConnection("127.0.0.1", ((IPEndPoint)silent.LocalEndpoint).Port, false);
+
+			Stopwatch watch = Stopwatch.StartNew();
+			Assert.Throws<WebException>(delegate() { CgiSender.Instance.CallCgi(connection, "GetX", 0.5F, "v"); });
+			Assert.InRange(watch.ElapsedMilliseconds, 1400, 2900);
+			silent.Stop();
+		}
+
+		[Fact]
+		public void CallCgi_RefusesSelfSignedCertificateWithoutProcessWideCallback()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			Thread server = new Thread(delegate()
+			{
+				using (RSA key = RSA.Create(2048))
+				using (TcpClient client = listener.AcceptTcpClient())
+				using (SslStream ssl = new SslStream(client.GetStream()))
+				{
+					CertificateRequest request = new CertificateRequest("CN=127.0.0.1", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+					try
+					{
+						ssl.AuthenticateAsServer(request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1)));
+						ssl.Read(new byte[4096], 0, 4096);
+						ssl.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nOK"));
+					}
+					catch (Exception)
+					{
+						// 証明書が拒否された
+					}
+				}
+			});
+			server.IsBackground = true;
+			server.Start();
+			HttpConnection selfSigned = new HttpConnection("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, true);
+
+			Assert.Throws<WebException>(delegate() { CgiSender.Instance.CallCgi(selfSigned, "GetX", "v"); });
+			Assert.Null(ServicePointManager.ServerCertificateValidationCallback);
+			listener.Stop();
 		}
 
 		[Fact]

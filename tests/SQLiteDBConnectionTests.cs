@@ -106,6 +106,36 @@ namespace Lorvolin.Bus.Asx.Tests
 		}
 
 		[Fact]
+		public void ExecTransCommand_RetriesAfterTableLockedError()
+		{
+			SQLiteDBConnection.ExecTransCommand(delegate(SQLiteDBConnection connection)
+			{
+				connection.ExecCommand("CREATE TABLE IF NOT EXISTS test_locked (id INTEGER PRIMARY KEY, name TEXT)");
+				connection.ExecCommand("DELETE FROM test_locked");
+				connection.ExecCommand("INSERT INTO test_locked (name) VALUES ('first')");
+			});
+
+			int attempts = 0;
+			SQLiteDBConnection.ExecTransCommand(delegate(SQLiteDBConnection connection)
+			{
+				attempts++;
+				if (attempts == 1)
+				{
+					// 読み込み中のテーブルは削除できない(ロックエラー 6)
+					using (SQLiteDataReader reader = connection.ExecQuery(new SQLiteCommand("SELECT name FROM test_locked")))
+					{
+						reader.Read();
+						connection.ExecCommand("DROP TABLE test_locked");
+					}
+				}
+				connection.ExecCommand("INSERT INTO test_locked (name) VALUES ('retried')");
+			}, 1, 10);
+
+			Assert.Equal(2, attempts);
+			Assert.Equal(new string[] { "first", "retried" }, ReadNames(TestDatabase.DbFolder + "/asdb.db", "test_locked"));
+		}
+
+		[Fact]
 		public void ExecTransCommand_UnknownConnectionNameThrowsArgumentException()
 		{
 			Assert.Throws<ArgumentException>(delegate()

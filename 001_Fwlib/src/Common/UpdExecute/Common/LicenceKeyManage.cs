@@ -317,7 +317,7 @@ namespace Lorvolin.Bus.Asx.FW.Common
               strProductNo = "WV-ASM20";
               intCategory = 2;
               intSoftCategory = 2;
-              intDestinations = 0;
+              intDestinations = 6;
               return true;
             }
             break;
@@ -337,7 +337,7 @@ namespace Lorvolin.Bus.Asx.FW.Common
               strProductNo = "WV-ASM30";
               intCategory = 2;
               intSoftCategory = 4;
-              intDestinations = 0;
+              intDestinations = 6;
               return true;
             }
             break;
@@ -515,7 +515,7 @@ namespace Lorvolin.Bus.Asx.FW.Common
               strProductNo = "WV-ASM30";
               intCategory = 2;
               intSoftCategory = 4;
-              intDestinations = 0;
+              intDestinations = 6;
               return true;
             }
             break;

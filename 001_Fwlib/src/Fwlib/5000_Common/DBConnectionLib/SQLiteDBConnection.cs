@@ -370,7 +370,6 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, errmsg.ToString());
 						throw;
 					}
-					connection.Commit();
 				}
 				catch (Exception error)
 				{

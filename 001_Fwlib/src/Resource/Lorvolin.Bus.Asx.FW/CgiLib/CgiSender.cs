@@ -330,7 +330,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			if (timeOutValue.Length != 0)
 			{
 				// UPDATE:2011.04.19 膨張処理を入れる
-				timeOut = int.Parse(timeOutValue) * int.Parse(magnification.ToString());	// UPDATE:2011.04.19 暫定※動的メモリを盛らないように入れている
+				timeOut = (int)(int.Parse(timeOutValue) * magnification);
 			}
 
 			if (retryFrequencyValue.Length != 0)
@@ -498,8 +498,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 				// ★0件かつ &param=1&param=2となる場合は
 				// ? が無いため、作らないといけない
 				bool first = false;
-				if (0 == paramDataCollection.Count
-					&& args == null)
+				if (0 == paramDataCollection.Count)
 				{
 					first = true;
 					cgiStr.Append("?");
@@ -580,7 +579,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			if (timeOutValue.Length != 0)
 			{
 				// UPDATE:2011.04.19 膨張処理を入れる
-				timeOut = int.Parse(timeOutValue) * int.Parse(magnification.ToString());	// UPDATE:2011.04.19 暫定※動的メモリを盛らないように入れている
+				timeOut = (int)(int.Parse(timeOutValue) * magnification);
 			}
 
 			if (retryFrequencyValue.Length != 0)

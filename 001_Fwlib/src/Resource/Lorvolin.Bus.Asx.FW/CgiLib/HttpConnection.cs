@@ -430,6 +430,11 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			}
 			catch (Exception ex)
 			{
+				WebException webEx = ex as WebException;
+				if (webEx != null && webEx.Response != null)
+				{
+					webEx.Response.Close();
+				}
 				APLog.Print("HttpConnection", APLog.LogLevel.Information, "AsynchronousResponse() ★スレッドCGI送信応答失敗 ex=" + ex.ToString());
 			}
 		}
@@ -472,7 +477,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			}
 			else
 			{
-				return true;
+				return sslPolicyErrors == SslPolicyErrors.None;
 			}
 		}
 
@@ -512,7 +517,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 							wReq.Credentials = authCredentials;
 						}
 
-						ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(OnRemoteCertificateValidationCallback);
+						wReq.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(OnRemoteCertificateValidationCallback);
 
 						wReq.Timeout = _timeout;
 						wReq.Proxy = _proxy;
@@ -587,6 +592,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 
 								HttpWebResponse errResponse = (HttpWebResponse)e.Response;
 								_statusCode = errResponse.StatusCode;
+								errResponse.Close();
 
 								APLog.Print("HttpConnection",
 											APLog.LogLevel.Information,
