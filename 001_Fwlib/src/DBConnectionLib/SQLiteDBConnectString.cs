@@ -52,7 +52,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
                 XmlElement elemKey = (XmlElement)nodeList.Item(i);
                 if (elemKey.GetAttribute("name") == connectionName)
                 {// 該当名称だったら
-                    SerializaConnectionDictionary(elemKey);//Dictionaryにする
+                    SerializeConnectionDictionary(elemKey);//Dictionaryにする
                     break;
                 }
             }
@@ -67,7 +67,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
         /// <summary>
         /// 接続文字列を各アイテムのリストに格納する。
         /// </summary>
-        private void SerializaConnectionDictionary(XmlElement elemKey)
+        private void SerializeConnectionDictionary(XmlElement elemKey)
         {
 			if (elemKey.GetElementsByTagName("DataSource").Count == 0)
 			{
@@ -78,7 +78,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 				{
 					XmlElement elem =
 						(XmlElement)elemKey.GetElementsByTagName(
-						properties[i].ToString()).Item(0);
+						properties[i]).Item(0);
 
 					string key = properties[i];
 					string val = elem.GetAttribute("value");
@@ -94,7 +94,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 				{
 					XmlElement elem =
 						(XmlElement)elemKey.GetElementsByTagName(
-						properties[i].ToString()).Item(0);
+						properties[i]).Item(0);
 
 					string key = properties[i];
 					string val = elem.GetAttribute("value");
@@ -109,12 +109,12 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
             {
 				string DataSource = "";
 				bool isDataSourceExists = _connectionDictionary.TryGetValue("DataSource", out DataSource);
-				string InitialCatalog = _connectionDictionary["InitialCatalog"].ToString();
-				string Access = _connectionDictionary["Access"].ToString();
+				string InitialCatalog = _connectionDictionary["InitialCatalog"];
+				string Access = _connectionDictionary["Access"];
 				string Server = "";
 				_connectionDictionary.TryGetValue("Server", out Server);
-                string User = TdesConverter.Decode(USER_KEY, _connectionDictionary["UserID"].ToString());
-                string Password = TdesConverter.Decode(USER_KEY, _connectionDictionary["Password"].ToString());
+                string User = TdesConverter.Decode(USER_KEY, _connectionDictionary["UserID"]);
+                string Password = TdesConverter.Decode(USER_KEY, _connectionDictionary["Password"]);
 
                 if (Access == "1")
                 {// WindowsNT認証
@@ -144,7 +144,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
         {
             get
             {
-                return TdesConverter.Decode(USER_KEY, _connectionDictionary["UserID"].ToString());
+                return TdesConverter.Decode(USER_KEY, _connectionDictionary["UserID"]);
             }
         }
 
@@ -152,7 +152,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
         {
             get
             {
-                return TdesConverter.Decode(USER_KEY, _connectionDictionary["Password"].ToString());
+                return TdesConverter.Decode(USER_KEY, _connectionDictionary["Password"]);
             }
         }
 

@@ -272,11 +272,9 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 				}
 				catch (SQLiteException error)
 				{
-					if (error.ErrorCode != 6 || index == retryTimes)
+					if (error.ResultCode != SQLiteErrorCode.Locked || index == retryTimes)
 					{
-						StringBuilder errmsg = new StringBuilder();
-						errmsg.Append(error.Message);
-						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, errmsg.ToString());
+						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, error.Message);
 						throw;
 					}
 				}
@@ -363,11 +361,9 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 				catch (SQLiteException error)
 				{
 					connection.Rollback();
-					if (error.ErrorCode != 6 || index == retryTimes)
+					if (error.ResultCode != SQLiteErrorCode.Locked || index == retryTimes)
 					{
-						StringBuilder errmsg = new StringBuilder();
-						errmsg.Append(error.Message);
-						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, errmsg.ToString());
+						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, error.Message);
 						throw;
 					}
 				}
@@ -417,11 +413,9 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 				catch (SQLiteException error)
 				{
 					conn.Rollback();
-					if (error.ErrorCode != 6 || index == retryTimes)
+					if (error.ResultCode != SQLiteErrorCode.Locked || index == retryTimes)
 					{
-						StringBuilder errmsg = new StringBuilder();
-						errmsg.Append(error.Message);
-						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, errmsg.ToString());
+						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, error.Message);
 						throw;
 					}
 				}
@@ -469,11 +463,9 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 				catch (SQLiteException error)
 				{
 					connection.Rollback();
-					if (error.ErrorCode != 6 || index == retryTimes)
+					if (error.ResultCode != SQLiteErrorCode.Locked || index == retryTimes)
 					{
-						StringBuilder errmsg = new StringBuilder();
-						errmsg.Append(error.Message);
-						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, errmsg.ToString());
+						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, error.Message);
 						throw;
 					}
 				}
@@ -525,11 +517,9 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 				catch (SQLiteException error)
 				{
 					connection.Rollback();
-					if (error.ErrorCode != 6 || index == retryTimes)
+					if (error.ResultCode != SQLiteErrorCode.Locked || index == retryTimes)
 					{
-						StringBuilder errmsg = new StringBuilder();
-						errmsg.Append(error.Message);
-						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, errmsg.ToString());
+						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, error.Message);
 						throw;
 					}
 				}
@@ -578,7 +568,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 			
 			//新規にSQLiteCommandを用意し、外部キー制約ONにする
 			//SQLiteCommandが再利用されている状態では、ExecuteNonQueryで「tran_system_info の SET MaintenanceFlag=2」でエラーが発生する
-			SQLiteCommand updateCMD = (SQLiteCommand)_conn.CreateCommand();
+			SQLiteCommand updateCMD = _conn.CreateCommand();
 			//AlertMessageにユニークエラーが発生していた為、PRAGMA foreign_keysの状態を常にONにしておく
 			updateCMD.CommandText = "PRAGMA foreign_keys=ON";
 			updateCMD.ExecuteNonQuery();
@@ -593,11 +583,9 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 				}
 				catch (SQLiteException error)
 				{
-					if (error.ErrorCode != 6 || index == retryTimes)
+					if (error.ResultCode != SQLiteErrorCode.Locked || index == retryTimes)
 					{
-						StringBuilder errmsg = new StringBuilder();
-						errmsg.Append(error.Message);
-						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, errmsg.ToString());
+						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, error.Message);
 						throw;
 					}
 				}
@@ -654,11 +642,9 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 				}
 				catch (SQLiteException error)
 				{
-					if (error.ErrorCode != 6 || index == retryTimes)
+					if (error.ResultCode != SQLiteErrorCode.Locked || index == retryTimes)
 					{
-						StringBuilder errmsg = new StringBuilder();
-						errmsg.Append(error.Message);
-						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, errmsg.ToString());
+						APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Error, error.Message);
 						throw;
 					}
 				}
