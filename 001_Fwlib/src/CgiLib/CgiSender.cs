@@ -100,7 +100,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 				_retryWaitingTimeValue = elemCgi.GetAttribute("retry_waiting_time");
 				_notRetryAtStatusNGValue = elemCgi.GetAttribute("not_retry_at_status_ng");
 				_threadActionModeValue = elemCgi.GetAttribute("thread_action_mode");
-				_crypt_mode = elemCgi.GetAttribute("crypt_mode");
+				_cryptMode = elemCgi.GetAttribute("crypt_mode");
 
 				XmlNodeList paramNodeList;
 				paramNodeList = elemCgi.GetElementsByTagName("param");
@@ -129,7 +129,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			private string _threadActionModeValue;
 			private Collection<ParamData> _paramDataCollection = new Collection<ParamData>();
 			private AnalyzerData _analyzerData;
-			private string _crypt_mode = "";
+			private string _cryptMode = "";
 
 			public string Url
 			{
@@ -173,7 +173,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 
 			public string CryptMode
 			{
-				get { return _crypt_mode; }
+				get { return _cryptMode; }
 			}
 		}
 
@@ -317,7 +317,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			string threadActionModeValue = cgiData.ThreadActionModeValue;
 			httpConnection.CryptMode = cgiData.CryptMode;
 			int timeOut = 3000;
-			int retryFrequeny = 2;
+			int retryFrequency = 2;
 			int retryWaitingTime = 3000;
 			bool notRetryAtStatusNG = false;
 			bool threadActionMode = false;
@@ -335,7 +335,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 
 			if (retryFrequencyValue.Length != 0)
 			{
-				retryFrequeny = int.Parse(retryFrequencyValue);
+				retryFrequency = int.Parse(retryFrequencyValue);
 			}
 
 			if (retryWaitingTimeValue.Length != 0)
@@ -365,7 +365,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			httpConnection.CryptMode = cgiData.CryptMode;
 			httpConnection.Send(cgiStr,
 								timeOut,
-								retryFrequeny,
+								retryFrequency,
 								retryWaitingTime,
 								notRetryAtStatusNG,
 								out statusCode,
@@ -529,8 +529,8 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 		{
 			get
 			{
-				Random rand04 = new Random();
-				int value = rand04.Next(10000);
+				Random random = new Random();
+				int value = random.Next(10000);
 				value += DateTime.Now.Millisecond;
 				value += Thread.CurrentThread.ManagedThreadId;
 
@@ -573,7 +573,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			string notRetryAtStatusNGValue = cgiData.NotRetryAtStatusNGValue;
 			httpConnection.CryptMode = cgiData.CryptMode;
 			int timeOut = 3000;
-			int retryFrequeny = 2;
+			int retryFrequency = 2;
 			int retryWaitingTime = 3000;
 
 			if (timeOutValue.Length != 0)
@@ -584,7 +584,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 
 			if (retryFrequencyValue.Length != 0)
 			{
-				retryFrequeny = int.Parse(retryFrequencyValue);
+				retryFrequency = int.Parse(retryFrequencyValue);
 			}
 
 			if (retryWaitingTimeValue.Length != 0)
@@ -608,7 +608,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			}
 			httpConnection.CryptMode = cgiData.CryptMode;
 			byte[] responseData = new byte[0];
-			httpConnection.Send(cgiStr, timeOut, retryFrequeny, retryWaitingTime,
+			httpConnection.Send(cgiStr, timeOut, retryFrequency, retryWaitingTime,
 				readWriteTimeout, out statusCode, out httpBody, out responseData);
 
 			// アナライザ

@@ -30,15 +30,15 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 		private bool _cal;
         private SecureString _decKey;
 		private bool _isErr;
-		private Exception _exeption;
+		private Exception _exception;
 		private int _retryFrequency;
 		private Uri _prefix;
 		private bool _threadActionMode;
 		private HsSecurity _security;
 		private Uri _orgUri;
 		private bool _notRetryAtStatusNG;
-		private string _crypt_mode = "";
-		private string _as60_err = "\"99\"";
+		private string _cryptMode = "";
+		private string _as60Err = "\"99\"";
 
 		/// <summary>
 		/// コンストラクター
@@ -237,11 +237,11 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 		{
 			get
 			{
-				return _crypt_mode;
+				return _cryptMode;
 			}
 			set
 			{
-				_crypt_mode = value;
+				_cryptMode = value;
 			}
 		}
 
@@ -287,11 +287,11 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 							out string	cgiRetSentence,
 							out byte[]  httpBody)
 		{
-			this.readWriteTimeout = readWriteTimeout;
+			_readWriteTimeout = readWriteTimeout;
 			this.Send(cgiSentence, timeout, retryFrequency, retryWaitingTime, false, out statusCode, out cgiRetSentence, false);
 
 			httpBody = _httpBody;
-			this.readWriteTimeout = -1;
+			_readWriteTimeout = -1;
 		}
 
 		/// <summary>
@@ -354,12 +354,12 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			}
 			HsSecurity security = new HsSecurity();
 			security.CryptMode = this.CryptMode;
-			security.AS60ERR = _as60_err;
+			security.AS60ERR = _as60Err;
 			Uri prefix = null;
-			Uri tmpUri1 = null;
+			Uri orgUri = null;
 			try
 			{
-				tmpUri1 = new Uri(_urlPrefix + cgiSentence);
+				orgUri = new Uri(_urlPrefix + cgiSentence);
 				prefix = security.GetUri(_urlPrefix + cgiSentence);
 			}
 			catch (Exception ex)
@@ -373,11 +373,11 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			_timeout = timeout;
 			_threadActionMode = threadActionMode;
 			_security = security;
-			_orgUri = tmpUri1;
+			_orgUri = orgUri;
 			_notRetryAtStatusNG = notRetryAtStatusNG;
 			_retryWaitingTime = retryWaitingTime;
 			_isErr = false;
-			_exeption = null;
+			_exception = null;
 
 			Thread sendThread = new Thread(new ThreadStart(this.AsyncSender));
 			sendThread.IsBackground = true;
@@ -390,16 +390,16 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 			cgiRetSentence = _cgiRetSentence;
 			if (_isErr)
 			{
-				if (! (_exeption.GetType().Equals(typeof(WebException))))
+				if (! (_exception.GetType().Equals(typeof(WebException))))
 				{
-					APLog.Print("HttpConnection", APLog.LogLevel.Debug, "Send() ★NotWebException ex=" + _exeption.ToString());
+					APLog.Print("HttpConnection", APLog.LogLevel.Debug, "Send() ★NotWebException ex=" + _exception.ToString());
 					// WebExceptionにしておく。上位ではWebExceptionしか拾わない
-					throw new WebException(_exeption.Message, _exeption, WebExceptionStatus.Timeout, null);
+					throw new WebException(_exception.Message, _exception, WebExceptionStatus.Timeout, null);
 				}
 				else
 				{
-					APLog.Print("HttpConnection", APLog.LogLevel.Debug, "Send() ★WebException ex=" + _exeption.ToString());
-					throw _exeption;
+					APLog.Print("HttpConnection", APLog.LogLevel.Debug, "Send() ★WebException ex=" + _exception.ToString());
+					throw _exception;
 				}
 			}
 		}
@@ -493,7 +493,6 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 
 				for (int retry = 0; retry < _retryFrequency + 1; retry++)
 				{
-					StreamReader reader = null;
 					try
 					{
 						HttpWebRequest wReq = (HttpWebRequest) HttpWebRequest.Create(_prefix);
@@ -523,9 +522,9 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 						wReq.Proxy = _proxy;
 
 						// まとめ送受信タイムアウトを付与する
-						if (0 < this.readWriteTimeout)
+						if (0 < _readWriteTimeout)
 						{
-							wReq.ReadWriteTimeout = readWriteTimeout;
+							wReq.ReadWriteTimeout = _readWriteTimeout;
 						}
 
 						HttpWebResponse wRes = null;
@@ -547,11 +546,11 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 											APLog.LogLevel.Information,
 											"AsyncSend() Http StatusCode:" + _statusCode.ToString());
 
-								BinaryReader reader2 = new BinaryReader(wRes.GetResponseStream(), Encoding.UTF8);
+								BinaryReader binaryReader = new BinaryReader(wRes.GetResponseStream(), Encoding.UTF8);
 								MemoryStream ms = new MemoryStream();
 								byte[] buf = new byte[32768];
 								int len;
-								while (0 < (len = reader2.Read(buf, 0, buf.Length)))
+								while (0 < (len = binaryReader.Read(buf, 0, buf.Length)))
 								{
 									ms.Write(buf, 0, len);
 								}
@@ -559,7 +558,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 								ms.Close();
 								_cgiRetSentence = _security.DecodResponse(_httpBody, _orgUri.Host, Encoding.UTF8);
 								_security.UidCtl(_orgUri, _cgiRetSentence);
-								_as60_err = _security.AS60ERR;
+								_as60Err = _security.AS60ERR;
 
 								if (_cgiSentence.Contains("get_mp4_file") || _cgiSentence.Contains("get_mov"))
 								{
@@ -632,7 +631,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 					catch (Exception e)
 					{
 						APLog.Print("HttpConnection", APLog.LogLevel.Debug, "AsyncSend() ex=" + e.ToString());
-						if (_retryFrequency + 1 != 1)
+						if (_retryFrequency != 0)
 						{
 							if (retry != _retryFrequency)
 							{
@@ -643,19 +642,12 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 						{
 							APLog.Print("HttpConnection", APLog.LogLevel.Debug, "AsyncSend() リトライ失敗");
 							_isErr = true;
-							_exeption = e;
+							_exception = e;
 							if (!e.GetType().Equals(typeof(WebException)))
 							{
 								APLog.Print("HttpConnection", APLog.LogLevel.Debug, "AsyncSend() ★NotWebException ex=" + e.ToString());
 							}
 							throw;
-						}
-					}
-					finally
-					{
-						if (reader != null)
-						{
-							reader.Close();
 						}
 					}
 				}
@@ -683,7 +675,7 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 		private int _retryWaitingTime = 1000;
 
 		//Read/Writeタイムアウト
-		private int readWriteTimeout = -1;
+		private int _readWriteTimeout = -1;
 	}
 
 }
