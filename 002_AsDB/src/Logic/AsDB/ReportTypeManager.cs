@@ -61,7 +61,7 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
         private List<IdInfo> _idResultList      = null;
 
         private static object _syncRoot = new object();					// singleton
-        private static ReportTypeManager _ReportTypeManager = null;		// singleton
+        private static ReportTypeManager _reportTypeManager = null;		// singleton
         private string SPACE = " ";
 
         #region ■ コンストラクタ
@@ -80,14 +80,14 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
         /// </summary>
         public static ReportTypeManager Instance {
             get {
-                if (_ReportTypeManager == null) {
+                if (_reportTypeManager == null) {
                     lock (_syncRoot) {
-                        if (_ReportTypeManager == null) {
-                            _ReportTypeManager = new ReportTypeManager();
+                        if (_reportTypeManager == null) {
+                            _reportTypeManager = new ReportTypeManager();
                         }
                     }
                 }
-                return _ReportTypeManager;
+                return _reportTypeManager;
             }
         }
 
@@ -212,7 +212,7 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
         }
 
         public Dictionary<int, Collection<int>> GetIdList(string reportTypeName, Collection<int> checkedIndices) {
-            APLog.Print("ReportTypeManager", APLog.LogLevel.Debug, "GetAlarmInfoList()");
+            APLog.Print("ReportTypeManager", APLog.LogLevel.Debug, "GetIdList()");
             Dictionary<int, Collection<int>> retval = new Dictionary<int, Collection<int>>();
 
             try {
@@ -237,7 +237,7 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
                 }
             }
             catch (Exception ex) {
-                APLog.Print("ReportTypeManager", APLog.LogLevel.Debug, "GetAlarmInfoList() ex="+ex);
+                APLog.Print("ReportTypeManager", APLog.LogLevel.Debug, "GetIdList() ex="+ex);
             }
 
             return retval;
@@ -533,7 +533,7 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
                         }
                     }
                     // 要素数分のループが正常に行えれば
-                    if(i != 4294967295){
+                    if(i != uint.MaxValue){
                         // 数値エラーチェック
                         try
                         {
@@ -697,11 +697,11 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
         /// <summary>
         /// [レポートの分類]-[レポートID用情報]のcsvファイル読み込み
         /// </summary>
-        /// <param name="fileName">入力フォームのシステム設定ファイルパス</param>
+        /// <param name="fileName">レポートID用情報のcsvファイルパス</param>
         /// <param name="minNum">ID番号の最小値</param>
         /// <param name="maxNum">ID番号の最大値</param>
         /// <param name="maxDispName">名称の最大文字数</param>
-        /// <returns>InputFormInfo型のリスト</returns>
+        /// <returns>IdInfo型のリスト</returns>
         private List<IdInfo> ReadCsvFileReportId(string fileName, int minNum, int maxNum, int maxDispName) {
             APLog.Print("ReportTypeManager", APLog.LogLevel.Debug,
                 "ReadCsvFileReportId() fileName=" + fileName
@@ -892,11 +892,11 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
                         for(int cnt = 0; cnt < root.Count; cnt++){
                             XmlElement elem = (XmlElement)root.Item(cnt);
                             // 属性を取得
-                            string tataAlarmNo = elem.GetAttribute(ATTRIBUTE_ALARMNO);
+                            string tagAlarmNo = elem.GetAttribute(ATTRIBUTE_ALARMNO);
                             string tagMessage = elem.GetAttribute(ATTRIBUTE_MESSAGE);
                             
-                            if (!_alarmToLogInfoTable.ContainsKey(int.Parse(tataAlarmNo))) {
-                                 _alarmToLogInfoTable.Add(int.Parse(tataAlarmNo), tagMessage);
+                            if (!_alarmToLogInfoTable.ContainsKey(int.Parse(tagAlarmNo))) {
+                                 _alarmToLogInfoTable.Add(int.Parse(tagAlarmNo), tagMessage);
                             }
                         }
                     }
