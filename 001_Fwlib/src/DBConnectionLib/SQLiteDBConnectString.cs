@@ -107,33 +107,33 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
         {
             get
             {
-				string DataSource = "";
-				bool isDataSourceExists = _connectionDictionary.TryGetValue("DataSource", out DataSource);
-				string InitialCatalog = _connectionDictionary["InitialCatalog"];
-				string Access = _connectionDictionary["Access"];
-				string Server = "";
-				_connectionDictionary.TryGetValue("Server", out Server);
-                string User = TdesConverter.Decode(USER_KEY, _connectionDictionary["UserID"]);
-                string Password = TdesConverter.Decode(USER_KEY, _connectionDictionary["Password"]);
+				string dataSource = "";
+				bool isDataSourceExists = _connectionDictionary.TryGetValue("DataSource", out dataSource);
+				string initialCatalog = _connectionDictionary["InitialCatalog"];
+				string access = _connectionDictionary["Access"];
+				string server = "";
+				_connectionDictionary.TryGetValue("Server", out server);
+                string user = TdesConverter.Decode(USER_KEY, _connectionDictionary["UserID"]);
+                string password = TdesConverter.Decode(USER_KEY, _connectionDictionary["Password"]);
 
-                if (Access == "1")
+                if (access == "1")
                 {// WindowsNT認証
-                    Access = "SSPI;";
+                    access = "SSPI;";
                 }
                 else
                 {// SQLServer認証
-                    Access = "false;User ID=" + User + ";Password=" + Password + ";";
+                    access = "false;User ID=" + user + ";Password=" + password + ";";
                 }
 
 				string connectString = "";
 				//Data Source=制御/バス	値があれば、デスクトップアプリケーションのconnect文字列
 				if (isDataSourceExists)
 				{
-					connectString = "Data Source=" + DataSource + ";Initial Catalog=" + InitialCatalog + ";Integrated Security=" + Access;
+					connectString = "Data Source=" + dataSource + ";Initial Catalog=" + initialCatalog + ";Integrated Security=" + access;
 				}
 				else
 				{
-					connectString = "Server=" + Server + @"\ASM200;Initial Catalog=" + InitialCatalog + ";Integrated Security=" + Access;
+					connectString = "Server=" + server + @"\ASM200;Initial Catalog=" + initialCatalog + ";Integrated Security=" + access;
 				}
 
                 return SecureStringConverter.Encode(connectString);

@@ -93,7 +93,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
                 // パスワードはDecodeする
                 string secConnectionString = SecureStringConverter.Decode(GetConnectionString(connectionName));
 
-                string SQLiteFilePath = "";
+                string sqliteFilePath = "";
 
                 //接続文字列からアクセスファイルの名前で分別する
                 int intKey = secConnectionString.IndexOf("Initial Catalog=");
@@ -112,22 +112,22 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 
                     if (strDBName == "ASDB")//ASDB = 本番DB
                     {
-                        SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
+                        sqliteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
                             + "/Lorvolin/ASM300/db/asdb.db";
                     }
                     else//ASLDB = 学習DB
                     {
-                        SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
+                        sqliteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
                             + "/Lorvolin/ASM300/db/astldb.db";
                     }
                 }
                 else
                 {
-                    SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
+                    sqliteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
                         + "/Lorvolin/ASM300/db/asdb.db";
                 }
                 
-                secConnectionString = "Data Source=" + SQLiteFilePath + ";Version=3;foreign keys=true;DateTimeKind=Utc";
+                secConnectionString = "Data Source=" + sqliteFilePath + ";Version=3;foreign keys=true;DateTimeKind=Utc";
 				_conn = new SQLiteConnection(secConnectionString);
 				_conn.Open();
 				_trans = _conn.BeginTransaction();
@@ -183,7 +183,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
                 // パスワードはDecodeする
                 string secConnectionString = SecureStringConverter.Decode(GetConnectionString(connectionName));
 
-                string SQLiteFilePath = "";
+                string sqliteFilePath = "";
 
                 //接続文字列からアクセスファイルの名前で分別する
                 int intKey = secConnectionString.IndexOf("Initial Catalog=");
@@ -202,22 +202,22 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 
                     if (strDBName == "ASDB")//ASDB = 本番DB
                     {
-                        SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
+                        sqliteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
                             + "/Lorvolin/ASM300/db/asdb.db";
                     }
                     else//ASLDB = 学習DB
                     {
-                        SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
+                        sqliteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
                             + "/Lorvolin/ASM300/db/astldb.db";
                     }
                 }
                 else
                 {
-                    SQLiteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
+                    sqliteFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)
                         + "/Lorvolin/ASM300/db/asdb.db";
                 }
 
-                secConnectionString = "Data Source=" + SQLiteFilePath + ";Version=3;foreign keys=true;DateTimeKind=Utc";
+                secConnectionString = "Data Source=" + sqliteFilePath + ";Version=3;foreign keys=true;DateTimeKind=Utc";
                 //(server) -> サーバー名　文字列置換
 				secConnectionString = secConnectionString.Replace("(server)", server);
 				_conn = new SQLiteConnection(secConnectionString);
