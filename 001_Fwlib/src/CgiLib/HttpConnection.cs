@@ -288,10 +288,16 @@ namespace Lorvolin.Bus.Asx.FW.CgiLib
 							out byte[]  httpBody)
 		{
 			_readWriteTimeout = readWriteTimeout;
-			this.Send(cgiSentence, timeout, retryFrequency, retryWaitingTime, false, out statusCode, out cgiRetSentence, false);
+			try
+			{
+				this.Send(cgiSentence, timeout, retryFrequency, retryWaitingTime, false, out statusCode, out cgiRetSentence, false);
 
-			httpBody = _httpBody;
-			_readWriteTimeout = -1;
+				httpBody = _httpBody;
+			}
+			finally
+			{
+				_readWriteTimeout = -1;
+			}
 		}
 
 		/// <summary>

@@ -107,7 +107,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
                     }
                     else
                     {
-                        strDBName = secConnectionString.Substring(intKey + 16, (secConnectionString.Length + 1) - (intKey + 16));
+                        strDBName = secConnectionString.Substring(intKey + 16, secConnectionString.Length - (intKey + 16));
                     }
 
                     if (strDBName == "ASDB")//ASDB = 本番DB
@@ -197,7 +197,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
                     }
                     else
                     {
-                        strDBName = secConnectionString.Substring(intKey + 16, (secConnectionString.Length + 1) - (intKey + 16));
+                        strDBName = secConnectionString.Substring(intKey + 16, secConnectionString.Length - (intKey + 16));
                     }
 
                     if (strDBName == "ASDB")//ASDB = 本番DB
@@ -385,6 +385,10 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
                 Thread.Sleep(retryInterval);
                 APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Information, "ExecTransCommand(a) Retry " + (index + 1).ToString());
             }
+            if (connection.ErrorCode != 0)
+            {
+                throw new SQLiteException((SQLiteErrorCode)connection.ErrorCode, "Open()でエラーが発生しました。");
+            }
         }
 
         /// <summary>
@@ -432,6 +436,10 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 
 				Thread.Sleep(retryInterval);
 				APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Information, "ExecTransCommand(b) Retry " + (index + 1).ToString());
+			}
+			if (conn.ErrorCode != 0)
+			{
+				throw new SQLiteException((SQLiteErrorCode)conn.ErrorCode, "Open()でエラーが発生しました。");
 			}
 		}
 
@@ -486,6 +494,10 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 
 				Thread.Sleep(retryInterval);
 				APLogLib.APLog.Print("SQLTRACE", APLogLib.APLog.LogLevel.Information, "ExecTransCommand(c) Retry " + (index + 1).ToString());
+			}
+			if (connection.ErrorCode != 0)
+			{
+				throw new SQLiteException((SQLiteErrorCode)connection.ErrorCode, "Open()でエラーが発生しました。");
 			}
 		}
 
@@ -572,6 +584,7 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 			//AlertMessageにユニークエラーが発生していた為、PRAGMA foreign_keysの状態を常にONにしておく
 			updateCMD.CommandText = "PRAGMA foreign_keys=ON";
 			updateCMD.ExecuteNonQuery();
+			updateCMD.Dispose();
 
 			for (int index = 0; index <= retryTimes; index++)
 			{
@@ -685,7 +698,9 @@ namespace Lorvolin.Bus.Asx.FW.DBConnectionLib
 			command.Transaction = _trans;	// Transactionによりトランザクション実行
 			command.CommandText = commandText;
 
-			return ExecCommand(command);
+			int ret = ExecCommand(command);
+			command.Dispose();
+			return ret;
 		}
 
 		/// <summary>
