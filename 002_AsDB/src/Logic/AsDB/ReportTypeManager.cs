@@ -513,7 +513,7 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
                 }
 
                 Encoding enc = System.Text.Encoding.GetEncoding("Shift_JIS");
-                StreamReader sr = new StreamReader(_fileReportTypeName, enc);
+                using StreamReader sr = new StreamReader(_fileReportTypeName, enc);
                 // １行読み込む（ヘッダ）
                 string line = sr.ReadLine();
                 while(sr.Peek() >= 0){
@@ -715,7 +715,7 @@ namespace Lorvolin.Bus.Asx.Logic.AsDB {
                                 
                 if (File.Exists(fileName)) {
                     Encoding enc = System.Text.Encoding.GetEncoding("Shift_JIS");
-                    StreamReader sr = new StreamReader(fileName, enc);
+                    using StreamReader sr = new StreamReader(fileName, enc);
                     // １行読み込む（ヘッダ）
                     readLine = sr.ReadLine();
                     while(sr.Peek() >= 0){
